@@ -1,0 +1,9 @@
+namespace DataLib.Repositories
+{
+    /// <summary>
+    /// Internal and empty, with no state or behaviour.
+    /// </summary>
+    class BaseRepository
+    {
+    }
+}
