@@ -74,13 +74,13 @@ namespace DataLib.Models
         /// Datum zařazení zakázky do databáze
         /// </summary>
         [JsonProperty("created"), JsonConverter(typeof(JsonZeroDateConverter))]
-        public DateTime Created { get; set; }
+        public DateTime? Created { get; set; }
 
         /// <summary>
         /// Datum exipirace zakázky(kdy už zakázka propada/nemá stejnou cenu a musí se vyřešit)
         /// </summary>
         [JsonProperty("expires"), JsonConverter(typeof(JsonZeroDateConverter))]
-        public DateTime Expires { get; set; }
+        public DateTime? Expires { get; set; }
 
         /// <summary>
         /// Vzdálenost od aktuální pozice

@@ -23,7 +23,7 @@ namespace DataLib.Services
         /// <summary>
         /// Endpoint paths are appended directly to this base, so it must keep its trailing slash.
         /// </summary>
-        const string BASE_URI = "https://jalnorio.example/api/";
+        static readonly string BASE_URI = Environment.GetEnvironmentVariable("JALNORIO_API") ?? "https://jalnorio.example/api/";
         public const string APIKEY_KEY = "apikey";
         /// <summary>
         /// Setting a non-null key raises OnSaveKey with the key's JSON so the caller can store it.
