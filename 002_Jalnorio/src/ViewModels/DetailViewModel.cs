@@ -3,7 +3,6 @@ using DataLib.Services;
 using Xamarin.Forms;
 using Xamarin.CommunityToolkit;
 using Xamarin.CommunityToolkit.Extensions;
-using Xamarin.CommunityToolkit.Helpers;
 using Xamarin.Essentials;
 using Xamarin.CommunityToolkit.UI.Views;
 using Jalnorio.ViewModels;

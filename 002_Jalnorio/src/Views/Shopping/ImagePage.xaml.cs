@@ -1,5 +1,4 @@
 using DataLib.Models;
-using Xamarin.CommunityToolkit.Helpers;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
 
