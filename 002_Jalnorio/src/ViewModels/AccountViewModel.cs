@@ -12,6 +12,7 @@ using Jalnorio.Interfaces;
 using Jalnorio.Views.Forms;
 using Xamarin.Essentials;
 using Xamarin.Forms;
+using Command = Xamarin.Forms.Command;
 
 namespace Jalnorio.ViewModels
 {

@@ -9,10 +9,13 @@ namespace Jalnorio.ViewModels.Shopping
 {
     public class CompletedViewModel : ViewModelBase
     {
-        /// <summary>
-        /// A public field, not a property, with no change notification.
-        /// </summary>
-        public ObservableCollection<SList> Items = new ObservableCollection<SList>();
+        private ObservableCollection<SList> items = new ObservableCollection<SList>();
+
+        public ObservableCollection<SList> Items
+        {
+            get => items;
+            set => SetProperty(ref items, value);
+        }
 
 
         public ICommand DataRefreshCommand { get; set; }
@@ -28,8 +31,8 @@ namespace Jalnorio.ViewModels.Shopping
             {
                 var lists = await API.GetCompletedRequests();
                 Items.Clear();
-                // This assigns a new collection object, so bindings attached to the old instance
-                // stay on the cleared collection.
+                // This assigns a new collection object; the property's change notification moves
+                // the bindings to it.
                 Items = new ObservableCollection<SList>(lists);
             }
             catch
