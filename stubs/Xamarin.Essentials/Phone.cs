@@ -1,7 +1,8 @@
 // Stand-in for Xamarin.Essentials (the served 1.8.1 throws off a phone for the services the app
 // uses): the phone's storage, connection, permissions, location and the apps it opens. Its app
-// folder is DEVICE_DATA (default ~/.jalnorio-device), its GPS reads DEVICE_LOCATION ("lat,lon");
-// what a phone would open or show is printed as a line starting "device:".
+// folder is DEVICE_DATA (default ~/.jalnorio-device), its GPS reads DEVICE_LOCATION ("lat,lon"),
+// DEVICE_NETWORK=off starts it offline; what a phone would open or show is printed as a line
+// starting "device:".
 using System;
 using System.Globalization;
 using System.IO;
@@ -68,7 +69,9 @@ namespace Xamarin.Essentials
 
     public static class Connectivity
     {
-        public static NetworkAccess NetworkAccess { get; private set; } = NetworkAccess.Internet;
+        /// <summary>DEVICE_NETWORK=off starts the phone without a connection.</summary>
+        public static NetworkAccess NetworkAccess { get; private set; } =
+            Environment.GetEnvironmentVariable("DEVICE_NETWORK") == "off" ? NetworkAccess.None : NetworkAccess.Internet;
 
         public static event EventHandler<ConnectivityChangedEventArgs> ConnectivityChanged;
 
