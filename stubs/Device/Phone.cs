@@ -250,7 +250,8 @@ namespace Jalnorio.Device
             switch (element)
             {
                 case Label label:
-                    Line(Regex.Replace(label.Text ?? label.FormattedText?.ToString() ?? "", "<[^>]+>", ""));
+                    string shownText = Regex.Replace(label.Text ?? label.FormattedText?.ToString() ?? "", "<[^>]+>", "");
+                    Line(label.TextTransform == TextTransform.Uppercase ? shownText.ToUpperInvariant() : label.TextTransform == TextTransform.Lowercase ? shownText.ToLowerInvariant() : shownText);
                     break;
                 case Button button:
                     Number((button.IsEnabled ? "button: " : "button (off): ") + button.Text, new Target { Tap = Click(button) });
