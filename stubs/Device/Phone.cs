@@ -155,7 +155,7 @@ namespace Jalnorio.Device
             {
                 RunUntilIdle();
                 Page page = ShownPage();
-                Enable(page);
+                foreach (Page root in new[] { app.MainPage }.Concat(app.NavigationProxy.ModalStack).ToList()) Enable(root);
                 page.Layout(Screen);
                 page.ForceLayout();
                 if (page != shown)
@@ -210,6 +210,7 @@ namespace Jalnorio.Device
             }
             catch (Exception e)
             {
+                e = e.GetBaseException();
                 Console.WriteLine($"device: the app threw {e.GetType().Name}: {e.Message}");
             }
         }
@@ -384,7 +385,7 @@ namespace Jalnorio.Device
 
         public Task<Stream> GetStreamAsync(Uri uri, CancellationToken cancellationToken) => new HttpClient().GetStreamAsync(uri, cancellationToken);
 
-        public IIsolatedStorageFile GetUserStoreForApplication() => throw new NotSupportedException();
+        public IIsolatedStorageFile GetUserStoreForApplication() => new AppStore();
 
         public void OpenUriAction(Uri uri) => Console.WriteLine("device: open " + uri);
 
@@ -461,6 +462,27 @@ namespace Jalnorio.Device
             protected override void EnableTimer() => timer = new Timer(_ => queue.Add(() => SendSignals(16)), null, 16, 16);
 
             protected override void DisableTimer() => timer?.Dispose();
+        }
+
+        /// <summary>The app's own store (Xamarin.Forms keeps its image cache there), in the temp folder.</summary>
+        class AppStore : IIsolatedStorageFile
+        {
+            static readonly string Root = Directory.CreateDirectory(Path.Combine(Path.GetTempPath(), "jalnorio-device-store")).FullName;
+
+            static string PathOf(string path) => Path.Combine(Root, path);
+
+            public Task CreateDirectoryAsync(string path) => Task.FromResult(Directory.CreateDirectory(PathOf(path)));
+
+            public Task<bool> GetDirectoryExistsAsync(string path) => Task.FromResult(Directory.Exists(PathOf(path)));
+
+            public Task<bool> GetFileExistsAsync(string path) => Task.FromResult(File.Exists(PathOf(path)));
+
+            public Task<DateTimeOffset> GetLastWriteTimeAsync(string path) => Task.FromResult(new DateTimeOffset(File.GetLastWriteTimeUtc(PathOf(path))));
+
+            public Task<Stream> OpenFileAsync(string path, FileMode mode, FileAccess access) => OpenFileAsync(path, mode, access, FileShare.Read);
+
+            public Task<Stream> OpenFileAsync(string path, FileMode mode, FileAccess access, FileShare share) =>
+                Task.FromResult<Stream>(new FileStream(PathOf(path), mode, access, share));
         }
 
         class PhoneInfo : DeviceInfo

@@ -89,9 +89,7 @@ namespace Jalnorio.Tests
         [Fact]
         public void LosingTheConnectionShowsTheOfflinePageUntilItIsBack()
         {
-            TestServer.Reset();
-            using var phone = new PhoneSession();
-            phone.SignIn();
+            using var phone = PhoneSession.SignedIn();
 
             phone.Send("net off");
             Assert.Equal("NoInternetPage", phone.Page);

@@ -5,18 +5,10 @@ namespace Jalnorio.Tests
     /// <summary>Jobs 4 and 5: the map of open orders, an order's detail and accepting it.</summary>
     public class OrderJobTests
     {
-        static PhoneSession SignedIn()
-        {
-            TestServer.Reset();
-            var phone = new PhoneSession();
-            phone.SignIn();
-            return phone;
-        }
-
         [Fact]
         public void TheMapListsOpenOrdersWithinTheDistanceNearestFirst()
         {
-            using var phone = SignedIn();
+            using var phone = PhoneSession.SignedIn();
             Assert.Matches("0.42 km\\s+Cena 103.15 Kč\\s+Odměna 50 Kč\\s+Hmotnost nákupu 3.50 kg\\s+\\[\\d+\\] row\\s+1.48 km\\s+Cena 229.50 Kč[^=]+1.93 km", phone.Screen);
             Assert.Contains("pin: Vinohradská 40, Praha 2", phone.Screen);
             Assert.DoesNotContain("Kolbenova", phone.Screen);
@@ -35,7 +27,7 @@ namespace Jalnorio.Tests
         [Fact]
         public void ARowOrAPinOpensTheOrdersDetail()
         {
-            using var phone = SignedIn();
+            using var phone = PhoneSession.SignedIn();
 
             phone.Tap("0.42 km");
             Assert.Equal("DetailPage", phone.Page);
@@ -52,7 +44,7 @@ namespace Jalnorio.Tests
         [Fact]
         public void SwipingAcceptsTheOrderAndTheDashboardShowsItPending()
         {
-            using var phone = SignedIn();
+            using var phone = PhoneSession.SignedIn();
             phone.Tap("0.42 km");
 
             phone.Do("swipe", "Přetáhněte a nákup přijmete");
@@ -69,7 +61,7 @@ namespace Jalnorio.Tests
         [Fact]
         public void SwipingAnOrderAnotherCourierTookSaysItFailed()
         {
-            using var phone = SignedIn();
+            using var phone = PhoneSession.SignedIn();
             phone.Tap("0.42 km");
             TestServer.State.Orders.Single(o => (int)o["id"] == 101)["contractorid"] = 2;
 

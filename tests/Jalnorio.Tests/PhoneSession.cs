@@ -77,6 +77,15 @@ namespace Jalnorio.Tests
             throw new InvalidOperationException($"nothing numbered at \"{text}\" on:\n{Screen}");
         }
 
+        /// <summary>A new phone on the seed's state, the courier signed in on the dashboard.</summary>
+        public static PhoneSession SignedIn(string email = "kuryr@jalnorio.example", string password = "heslo123")
+        {
+            TestServer.Reset();
+            var phone = new PhoneSession();
+            phone.SignIn(email, password);
+            return phone;
+        }
+
         /// <summary>Signs a courier in from the login page.</summary>
         public string SignIn(string email = "kuryr@jalnorio.example", string password = "heslo123")
         {
