@@ -1,3 +1,6 @@
+using DataLib.Models;
+using Jalnorio.Controls;
+using Xamarin.Forms;
 using Xunit;
 
 namespace Jalnorio.Tests
@@ -49,6 +52,15 @@ namespace Jalnorio.Tests
             Assert.Matches("85 Kč\\s+Odměna za nákup 301\\s+20. 11. 2026 16:05[^=]+-100 Kč\\s+Výplata na účet", phone.Screen);
             Assert.Contains("Zůstatek 45 Kč", phone.Screen);
             Assert.DoesNotContain("Zatím nemáte žádné výdělky", phone.Screen);
+        }
+
+        [Fact]
+        public void EarningsGetThePositiveTemplateAndPayoutsTheNegative()
+        {
+            var selector = new TransactionDataTemplateSelector { PositiveTrans = new DataTemplate(), NegativeTrans = new DataTemplate() };
+
+            Assert.Same(selector.PositiveTrans, selector.SelectTemplate(new Transaction { Value = 0 }, null));
+            Assert.Same(selector.NegativeTrans, selector.SelectTemplate(new Transaction { Value = -100 }, null));
         }
 
         [Fact]
