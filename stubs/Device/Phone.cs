@@ -160,9 +160,10 @@ namespace Jalnorio.Device
                 page.ForceLayout();
                 if (page != shown)
                 {
-                    shown?.SendDisappearing();
+                    Page gone = shown;
                     shown = page;
-                    page.SendAppearing();
+                    Execute(() => gone?.SendDisappearing());
+                    Execute(page.SendAppearing);
                 }
                 else if (queue.Count == 0)
                 {
