@@ -59,16 +59,20 @@ namespace Jalnorio.Tests
 
         public string Type(string text, string value) => Do("type", text, value);
 
-        /// <summary>The number on the line that shows text, or on the nearest numbered line above it.</summary>
-        public int Number(string text) => Find(text, -1);
+        /// <summary>
+        /// The number on the line that shows text (the first such line after one that shows after,
+        /// when given), or on the nearest numbered line above it.
+        /// </summary>
+        public int Number(string text, string after = null) => Find(text, -1, after);
 
         /// <summary>The number on the line that shows text, or on the nearest numbered line below it.</summary>
         public int Below(string text) => Find(text, 1);
 
-        int Find(string text, int step)
+        int Find(string text, int step, string after = null)
         {
             string[] shown = Screen.Substring(Screen.LastIndexOf("===== ", StringComparison.Ordinal)).Split('\n');
-            int at = Array.FindIndex(shown, line => line.Contains(text));
+            int start = after == null ? 0 : Math.Max(0, Array.FindIndex(shown, line => line.Contains(after)));
+            int at = Array.FindIndex(shown, start, line => line.Contains(text));
             for (int i = at; at >= 0 && i >= 0 && i < shown.Length; i += step)
             {
                 var match = Regex.Match(shown[i], "^\\[(\\d+)\\]");

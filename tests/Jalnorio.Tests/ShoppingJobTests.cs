@@ -16,11 +16,7 @@ namespace Jalnorio.Tests
         /// <summary>The action labelled label on the row of the order at address.</summary>
         static string Act(PhoneSession phone, string address, string label)
         {
-            string row = phone.Screen.Substring(phone.Screen.IndexOf("Nákup: " + address, StringComparison.Ordinal));
-            string line = row.Split('\n').First(l => l.Trim() == label || l.Contains("button: " + label));
-            int at = Array.IndexOf(row.Split('\n'), line);
-            string numbered = row.Split('\n').Take(at + 1).Last(l => l.StartsWith("["));
-            return phone.Send("tap " + numbered.Substring(1, numbered.IndexOf(']') - 1));
+            return phone.Send($"tap {phone.Number(label, "Nákup: " + address)}");
         }
 
 
