@@ -119,7 +119,7 @@ namespace Jalnorio.Tests
             Assert.True(wrongPin.Error);
             Assert.Equal("Špatný PIN", wrongPin.Status);
             Assert.True(done.Success);
-            var order = TestServer.State.Orders.Single(o => (int)o["id"] == 202);
+            var order = TestServer.Order(202);
             Assert.Equal(4, (int)order["state"]);
             Assert.Equal(189.5, (double)order["price"]);
             Assert.Equal(149.9, JsonConvert.DeserializeObject<ItemPriceInfo[]>((string)order["productPrices"])[0].RealUnitPrice);

@@ -55,7 +55,7 @@ namespace Jalnorio.Tests
 
             Assert.Equal("DashboardPage", phone.Page);
             Assert.Contains("Nákup: Karlova 12, Praha 1", phone.Screen);
-            Assert.Equal(1, (int)TestServer.State.Orders.Single(o => (int)o["id"] == 101)["contractorid"]);
+            Assert.Equal(1, (int)TestServer.Order(101)["contractorid"]);
         }
 
         [Fact]
@@ -63,7 +63,7 @@ namespace Jalnorio.Tests
         {
             using var phone = PhoneSession.SignedIn();
             phone.Tap("0.42 km");
-            TestServer.State.Orders.Single(o => (int)o["id"] == 101)["contractorid"] = 2;
+            TestServer.Order(101)["contractorid"] = 2;
 
             phone.Do("swipe", "Přetáhněte a nákup přijmete");
             phone.Send("pick Ano");

@@ -28,7 +28,7 @@ namespace Jalnorio.Tests
             Assert.Contains("Nákup: Spálená 8, Praha 1", phone.Screen);
             Assert.DoesNotContain("Husitská", phone.Screen);
 
-            TestServer.State.Orders.Single(o => (int)o["id"] == 101)["contractorid"] = 1;
+            TestServer.Order(101)["contractorid"] = 1;
             phone.Do("refresh", "pull to refresh");
             Assert.Contains("Nákup: Karlova 12, Praha 1", phone.Screen);
         }
@@ -50,7 +50,7 @@ namespace Jalnorio.Tests
 
             phone.Tap("Nakoupeno");
             Assert.Equal("DashboardPage", phone.Page);
-            Assert.Equal(6, (int)TestServer.State.Orders.Single(o => (int)o["id"] == 201)["state"]);
+            Assert.Equal(6, (int)TestServer.Order(201)["state"]);
         }
 
         [Fact]
@@ -150,7 +150,7 @@ namespace Jalnorio.Tests
             Assert.Contains("toast: Nákup dokončen", phone.Screen);
             Assert.Equal("DashboardPage", phone.Page);
             Assert.DoesNotContain("Národní 20", phone.Screen);
-            var order = TestServer.State.Orders.Single(o => (int)o["id"] == 201);
+            var order = TestServer.Order(201);
             Assert.Equal(4, (int)order["state"]);
             Assert.Contains("\"ItemId\":2001,\"RealUnits\":2.0,\"RealUnitPrice\":30.5,\"RealTotal\":61.0", (string)order["productPrices"]);
 

@@ -20,6 +20,9 @@ namespace Jalnorio.Tests
 
         public static ServerState State => app.Services.GetRequiredService<ServerState>();
 
+        /// <summary>The server's order with this id, as the server holds it.</summary>
+        public static System.Text.Json.Nodes.JsonObject Order(int id) => State.Orders.Single(o => (int)o["id"] == id);
+
         public static ServerState Reset()
         {
             lock (typeof(TestServer))
