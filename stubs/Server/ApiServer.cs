@@ -63,7 +63,7 @@ namespace Jalnorio.Server
             {
                 ["id"] = courier["id"].DeepClone(),
                 ["email"] = courier["email"].DeepClone(),
-                ["fullname"] = courier["fullname"].DeepClone(),
+                ["fullname"] = courier["fullname"]?.DeepClone(),
                 ["bankNumber"] = courier["bankNumber"]?.DeepClone(),
             }));
             Keyed(app, "account/gettransactions", (form, courier) =>
@@ -212,9 +212,9 @@ namespace Jalnorio.Server
         static IResult Answer(bool error, string status, JsonNode data) => Results.Text(
             new JsonObject { ["error"] = error, ["status"] = status, ["data"] = data }.ToJsonString(Json), "application/json");
 
-        /// <summary>Numbers arrive in the phone's culture: a decimal comma reads as a point.</summary>
+        /// <summary>Numbers are read with a decimal point, as the real server reads them.</summary>
         static bool TryNumber(string text, out double value) =>
-            double.TryParse((text ?? "").Replace(',', '.'), NumberStyles.Float, CultureInfo.InvariantCulture, out value);
+            double.TryParse(text, NumberStyles.Float, CultureInfo.InvariantCulture, out value);
 
         static double Number(string text) => TryNumber(text, out double value) ? value : double.NaN;
 

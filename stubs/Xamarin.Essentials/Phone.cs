@@ -1,8 +1,8 @@
 // Stand-in for Xamarin.Essentials (the served 1.8.1 throws off a phone for the services the app
-// uses): the phone's storage, connection, permissions, location and the apps it opens. Its app
-// folder is DEVICE_DATA (default ~/.jalnorio-device), its GPS reads DEVICE_LOCATION ("lat,lon"),
-// DEVICE_NETWORK=off starts it offline; what a phone would open or show is printed as a line
-// starting "device:".
+// uses): the phone's storage, connection, permissions (granted once asked for), location and the
+// apps it opens. Its app folder is DEVICE_DATA (default ~/.jalnorio-device), its GPS reads
+// DEVICE_LOCATION ("lat,lon"), DEVICE_NETWORK=off starts it offline; what a phone would open or
+// show is printed as a line starting "device:".
 using System;
 using System.Globalization;
 using System.IO;
@@ -92,7 +92,10 @@ namespace Xamarin.Essentials
         Restricted,
     }
 
-    /// <summary>The phone has granted every permission the app asks for.</summary>
+    /// <summary>
+    /// Nothing is granted until the app asks; the user then allows it, and the phone keeps the
+    /// grant in DEVICE_DATA/permissions.
+    /// </summary>
     public static class Permissions
     {
         public abstract class BasePermission
@@ -105,11 +108,17 @@ namespace Xamarin.Essentials
         public class LocationWhenInUse : BasePermission { }
         public class LocationAlways : BasePermission { }
 
+        static string FileOf<TPermission>() => Path.Combine(DeviceFolder.Get("permissions"), typeof(TPermission).Name);
+
         public static Task<PermissionStatus> CheckStatusAsync<TPermission>() where TPermission : BasePermission, new()
-            => Task.FromResult(PermissionStatus.Granted);
+            => Task.FromResult(File.Exists(FileOf<TPermission>()) ? PermissionStatus.Granted : PermissionStatus.Denied);
 
         public static Task<PermissionStatus> RequestAsync<TPermission>() where TPermission : BasePermission, new()
-            => Task.FromResult(PermissionStatus.Granted);
+        {
+            File.WriteAllText(FileOf<TPermission>(), "");
+            Console.WriteLine("device: allowed " + typeof(TPermission).Name);
+            return Task.FromResult(PermissionStatus.Granted);
+        }
     }
 
     public static class Launcher

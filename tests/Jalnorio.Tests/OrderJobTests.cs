@@ -9,6 +9,7 @@ namespace Jalnorio.Tests
         public void TheMapListsOpenOrdersWithinTheDistanceNearestFirst()
         {
             using var phone = PhoneSession.SignedIn();
+            Assert.Contains("device: allowed LocationWhenInUse", phone.Screen);
             Assert.Matches("0.42 km\\s+Cena 103.15 Kč\\s+Odměna 50 Kč\\s+Hmotnost nákupu 3.50 kg\\s+\\[\\d+\\] row\\s+1.48 km\\s+Cena 229.50 Kč[^=]+1.93 km", phone.Screen);
             Assert.Contains("pin: Vinohradská 40, Praha 2", phone.Screen);
             Assert.DoesNotContain("Kolbenova", phone.Screen);
@@ -22,6 +23,16 @@ namespace Jalnorio.Tests
             Assert.Contains("pin: Hlavní 1, Brandýs nad Labem", phone.Screen);
             Assert.Matches("\\] row\\s+0.00 km\\s+Cena 150.00 Kč", phone.Screen);
             Assert.DoesNotContain("Karlova", phone.Screen);
+        }
+
+        [Fact]
+        public void ACzechPhoneSendsTheMapCentreWithADecimalPoint()
+        {
+            TestServer.Reset();
+            using var phone = new PhoneSession(null, ("LC_ALL", "cs_CZ.UTF-8"));
+            phone.SignIn();
+
+            Assert.Matches("0,42 km\\s+Cena 103,15 Kč", phone.Screen);
         }
 
         [Fact]

@@ -9,7 +9,8 @@ namespace Jalnorio.Tests
 {
     /// <summary>
     /// Jalnorio on the phone stand-in (stubs/Device) in its own process, pointed at the API
-    /// stand-in, driven by typed commands; Screen is what it printed after the last one.
+    /// stand-in, driven by typed commands; Screen is what it printed after the last one. The
+    /// phone's culture is the invariant one unless a setting gives LC_ALL.
     /// </summary>
     public sealed class PhoneSession : IDisposable
     {
@@ -29,6 +30,7 @@ namespace Jalnorio.Tests
             };
             info.Environment["JALNORIO_API"] = TestServer.Address;
             info.Environment["DEVICE_DATA"] = DataFolder;
+            info.Environment["LC_ALL"] = "C.UTF-8";
             foreach (var (name, value) in settings) info.Environment[name] = value;
             process = Process.Start(info);
             process.OutputDataReceived += (o, e) => { if (e.Data != null) lines.Add(e.Data); };

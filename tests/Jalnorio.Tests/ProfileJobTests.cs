@@ -21,6 +21,11 @@ namespace Jalnorio.Tests
             using var phone = OnProfileTab();
             Assert.Matches("Jméno\\s+Jan Novák[^=]+E-mail\\s+kuryr@jalnorio.example[^=]+Bank. účet\\s+123456789/0100[^=]+ID účtu\\s+1", phone.Screen);
 
+            TestServer.State.Couriers[0]["fullname"] = null;
+            phone.Do("refresh", "pull to refresh");
+            Assert.Contains("toast: ", phone.Screen);
+            Assert.DoesNotContain("the app threw", phone.Screen);
+
             TestServer.State.Couriers[0]["fullname"] = "Jan Nový";
             phone.Do("refresh", "pull to refresh");
             Assert.Matches("Jméno\\s+Jan Nový", phone.Screen);

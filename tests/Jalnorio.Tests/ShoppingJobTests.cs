@@ -78,6 +78,7 @@ namespace Jalnorio.Tests
             Assert.Contains("toast: Fotografie účtenky je nutná", phone.Screen);
 
             phone.Tap("button: Fotit");
+            Assert.Contains("device: allowed Camera", phone.Screen);
             phone.Tap("button: Fotit");
             Assert.Equal(2, phone.Screen.Split('\n').Count(l => l.StartsWith("image: ")));
             phone.Tap("image: ");
@@ -157,6 +158,24 @@ namespace Jalnorio.Tests
             phone.Tap("Dokončené");
             phone.Do("refresh", "pull to refresh");
             Assert.Matches("12/14/2026 07:30:00\\s+60\\s+\\[\\d+\\] row\\s+11/20/2026 12:00:00\\s+85", phone.Screen);
+        }
+
+        [Fact]
+        public void ACzechPhoneSendsTheHandOverPriceWithADecimalPoint()
+        {
+            TestServer.Reset();
+            using var phone = new PhoneSession(null, ("LC_ALL", "cs_CZ.UTF-8"));
+            phone.SignIn();
+            phone.Tap("button: Nákupy");
+            TestServer.Order(201)["state"] = 6;
+
+            Act(phone, "Národní 20", "předat nákup");
+            phone.Type("entry \"Cena nákupu\"", "149,5");
+            phone.Type("entry \"PIN\"", "7777");
+            phone.Tap("Dokončit nákup");
+
+            Assert.Contains("toast: Nákup dokončen", phone.Screen);
+            Assert.Equal(149.5, (double)TestServer.Order(201)["price"]);
         }
     }
 }

@@ -5,6 +5,7 @@ using Newtonsoft.Json;
 using System;
 using System.Collections.Generic;
 using System.Collections.Specialized;
+using System.Globalization;
 using System.IO;
 using System.Net.Http;
 using System.Net.Http.Headers;
@@ -224,12 +225,11 @@ namespace DataLib.Services
         /// <returns></returns>
         public async Task<CompleteResponse> CompleteRequestAsync(int id, double totalPrice, string pin, string pricesJson = null)
         {
-            // The price uses the current culture's ToString, so under a comma-decimal culture
-            // 123.5 is sent as "123,5".
+            // The price goes with a decimal point whatever the phone's culture, e.g. 123.5 as "123.5".
             NameValueCollection values = new NameValueCollection()
             {
                 { "id", id.ToString() },
-                { "price", totalPrice.ToString() },
+                { "price", totalPrice.ToString(CultureInfo.InvariantCulture) },
                 { "pin", pin },
                 { APIKEY_KEY, apiKey.Key },
                 { "productPrices", pricesJson}
@@ -410,14 +410,14 @@ namespace DataLib.Services
         /// <returns></returns>
         public async Task<SList[]> GetRequestsInDistance(double lat, double lon, double maxDistanceMeters)
         {
-            // lat, lon and the distance in meters are all formatted with the current culture, like
-            // price in CompleteRequestAsync.
+            // lat, lon and the distance in meters go with a decimal point, like price in
+            // CompleteRequestAsync.
             NameValueCollection values = new NameValueCollection()
             {
                 { APIKEY_KEY, ApiKey.Key },
-                { "lat", lat.ToString() },
-                { "lon", lon.ToString() },
-                { "distance",  maxDistanceMeters.ToString() }
+                { "lat", lat.ToString(CultureInfo.InvariantCulture) },
+                { "lon", lon.ToString(CultureInfo.InvariantCulture) },
+                { "distance",  maxDistanceMeters.ToString(CultureInfo.InvariantCulture) }
             };
             string responseString = await CallApi($"contractor/requests/listindistance", values);
             try
@@ -599,7 +599,7 @@ namespace DataLib.Services
                     foreach (var file in files)
                     {
                         if (file == null) continue;
-                        var token = new FileStream(file, FileMode.Open);
+                        var token = new FileStream(file, FileMode.Open, FileAccess.Read);
 
                         string name = new FileInfo(file).Name;
 

@@ -9,7 +9,11 @@ namespace Jalnorio.Controls
     {
         /*~ ^^^^^^^^^^^^^^^Properties^^^^^^^^^^^^^^^ ~*/
 
-        public string TitleText { get; set; }
+        public string TitleText
+        {
+            get => (string)GetValue(TitleTextProperty);
+            set => SetValue(TitleTextProperty, value);
+        }
 
         /// <summary>
         /// Default is "", so assigning "" never fires the callback and the label keeps its bound

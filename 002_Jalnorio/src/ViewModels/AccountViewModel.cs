@@ -164,54 +164,62 @@ namespace Jalnorio.ViewModels
         }
 
         /// <summary>
-        /// Async void because it is bound to a plain Command. Any exception thrown here is not
-        /// caught by the caller.
+        /// Async void because it is bound to a plain Command, so an exception is caught here and
+        /// shown as a toast.
         /// </summary>
         private async void UpdateProfile()
         {
-            ProfileResponse response = await API.GetProfileDataAsync();
-
-            if (!response.Error)
+            try
             {
-                Profile = response.Profile;
+                ProfileResponse response = await API.GetProfileDataAsync();
 
-                // The rows are collected first and added in one range call, so the list is
-                // notified once instead of four times.
-                Items.Clear();
-                List<ProfileItemView> items = new List<ProfileItemView>();
-
-                items.Add(new ProfileItemView
+                if (!response.Error)
                 {
-                    Detail = Profile.Fullname.ToString(),
-                    Text = "Jméno"
-                });
+                    Profile = response.Profile;
 
-                items.Add(new ProfileItemView
-                {
-                    Detail = Profile.Email.ToString(),
-                    Text = "E-mail"
-                });
+                    // The rows are collected first and added in one range call, so the list is
+                    // notified once instead of four times.
+                    Items.Clear();
+                    List<ProfileItemView> items = new List<ProfileItemView>();
 
-                items.Add(new ProfileItemView
-                {
-                    Detail = Profile.BankNumber?.ToString(),
-                    Text = "Bank. účet"
-                });
+                    items.Add(new ProfileItemView
+                    {
+                        Detail = Profile.Fullname.ToString(),
+                        Text = "Jméno"
+                    });
 
-                items.Add(new ProfileItemView
-                {
-                    Detail = Profile.Id.ToString(),
-                    Text = "ID účtu"
-                });
+                    items.Add(new ProfileItemView
+                    {
+                        Detail = Profile.Email.ToString(),
+                        Text = "E-mail"
+                    });
 
-                Items.AddRange(items, NotifyCollectionChangedAction.Add);
+                    items.Add(new ProfileItemView
+                    {
+                        Detail = Profile.BankNumber?.ToString(),
+                        Text = "Bank. účet"
+                    });
+
+                    items.Add(new ProfileItemView
+                    {
+                        Detail = Profile.Id.ToString(),
+                        Text = "ID účtu"
+                    });
+
+                    Items.AddRange(items, NotifyCollectionChangedAction.Add);
+                }
             }
-
-
-            // Notifies even when the response failed, so bindings re-read the previous profile and
-            // the busy flag is always reset.
-            OnPropertyChanged(nameof(Profile));
-            IsBusy = false;
+            catch (Exception ex)
+            {
+                ShowToast(ex.Message);
+            }
+            finally
+            {
+                // Notifies even when the response failed or threw, so bindings re-read the previous
+                // profile and the busy flag is always reset.
+                OnPropertyChanged(nameof(Profile));
+                IsBusy = false;
+            }
         }
     }
 }

@@ -24,15 +24,20 @@ namespace Jalnorio.Views
             // button binding pick it up.
             OnPropertyChanged(nameof(ReturnCommand));
 
-            Connectivity.ConnectivityChanged += (o, e) => {
-                TryClose(e.NetworkAccess);
-            };
+            Connectivity.ConnectivityChanged += Connectivity_ConnectivityChanged;
+        }
+
+        private void Connectivity_ConnectivityChanged(object sender, ConnectivityChangedEventArgs e)
+        {
+            TryClose(e.NetworkAccess);
         }
 
         public void TryClose(NetworkAccess networkAccess)
         {
             if (networkAccess == NetworkAccess.Internet || Connectivity.NetworkAccess == NetworkAccess.Internet)
             {
+                // A closed page no longer listens, so a later change does not reach it.
+                Connectivity.ConnectivityChanged -= Connectivity_ConnectivityChanged;
                 Navigation.PopModalAsync();
             }
         }

@@ -89,12 +89,17 @@ namespace Jalnorio.Views.Map
             }
 
             // The when-in-use permission is checked first; "always" also counts, since either
-            // grants location access.
+            // grants location access. With neither, when-in-use is asked for.
             var locationAccess = (await Permissions.CheckStatusAsync<Permissions.LocationWhenInUse>()) == PermissionStatus.Granted;
 
             if (!locationAccess)
             {
                 locationAccess = (await Permissions.CheckStatusAsync<Permissions.LocationAlways>()) == PermissionStatus.Granted;
+            }
+
+            if (!locationAccess)
+            {
+                locationAccess = (await Permissions.RequestAsync<Permissions.LocationWhenInUse>()) == PermissionStatus.Granted;
             }
 
             if (locationAccess)

@@ -49,15 +49,12 @@ namespace Jalnorio.Views.Profile
                 return;
 
             _viewModel.FilePath = file.Path;
-            // The factory runs when the Image loads the source. It opens the stream, then disposes
-            // the MediaFile, so the preview is built from this single stream. FilePath keeps the
-            // path for sending.
-            _viewModel.PreviewImage = ImageSource.FromStream(() =>
-            {
-                var stream = file.GetStream();
-                file.Dispose();
-                return stream;
-            });
+            // The factory runs each time the Image loads the source and opens the file at
+            // FilePath afresh, so the MediaFile is disposed at once. FilePath keeps the path for
+            // sending.
+            string path = file.Path;
+            file.Dispose();
+            _viewModel.PreviewImage = ImageSource.FromStream(() => File.OpenRead(path));
         }
 
         private async Task TakePhoto()
@@ -81,12 +78,9 @@ namespace Jalnorio.Views.Profile
                 return;
 
             _viewModel.FilePath = file.Path;
-            _viewModel.PreviewImage = ImageSource.FromStream(() =>
-            {
-                var stream = file.GetStream();
-                file.Dispose();
-                return stream;
-            });
+            string path = file.Path;
+            file.Dispose();
+            _viewModel.PreviewImage = ImageSource.FromStream(() => File.OpenRead(path));
         }
 
         private async void SendMessage_Clicked(object sender, EventArgs e)

@@ -29,11 +29,17 @@ namespace Jalnorio.Views.Shopping
             }
 
             var permCamera = await Permissions.CheckStatusAsync<Permissions.Camera>();
+            if (permCamera != PermissionStatus.Granted)
+                permCamera = await Permissions.RequestAsync<Permissions.Camera>();
             var permStorageW = await Permissions.CheckStatusAsync<Permissions.StorageWrite>();
+            if (permStorageW != PermissionStatus.Granted)
+                permStorageW = await Permissions.RequestAsync<Permissions.StorageWrite>();
             var permStorageR = await Permissions.CheckStatusAsync<Permissions.StorageRead>();
+            if (permStorageR != PermissionStatus.Granted)
+                permStorageR = await Permissions.RequestAsync<Permissions.StorageRead>();
 
-            // Permissions are only checked here, never requested. Each missing one offers the
-            // settings screen and stops.
+            // A missing permission is asked for first. Each one still refused offers the settings
+            // screen and stops.
             if (permCamera != PermissionStatus.Granted)
             {
                 if (await DisplayAlert("Povolení", "Aplikace potřebuje přístup ke kameře", "Otevřít nastavení", "Zavřít"))
