@@ -11,11 +11,11 @@ namespace Jalnorio.Views
     [XamlCompilation(XamlCompilationOptions.Compile)]
     public partial class LoadingPage : ContentPage
     {
-        private readonly LoadingVIewModel _viewModel;
+        private readonly LoadingViewModel _viewModel;
         public LoadingPage()
         {
             InitializeComponent();
-            BindingContext = _viewModel = new LoadingVIewModel();
+            BindingContext = _viewModel = new LoadingViewModel();
         }
 
         /// <summary>

@@ -3,7 +3,7 @@ using System.Threading.Tasks;
 
 namespace Jalnorio.ViewModels
 {
-    public class LoadingVIewModel : ViewModelBase
+    public class LoadingViewModel : ViewModelBase
     {
         /// <summary>
         /// Asks the service whether the stored key is still accepted.
