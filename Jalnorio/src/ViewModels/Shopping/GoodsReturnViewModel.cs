@@ -10,8 +10,8 @@ using FormsToolkit;
 namespace Jalnorio.ViewModels.Shopping
 {
     /// <summary>
-    /// Completes an order using the paid price, the customer PIN and a nonce stored in app
-    /// properties under the list id.
+    /// Completes an order using the paid price, the customer PIN and the item prices
+    /// that ProcessViewModel stores in app properties under the list id.
     /// </summary>
     public class GoodsReturnViewModel : ViewModelBase
     {
@@ -50,11 +50,11 @@ namespace Jalnorio.ViewModels.Shopping
                     return;
                 }
 
-                // If no nonce was stored for this list, null is sent.
-                Application.Current.Properties.TryGetValue(List.Id.ToString(), out object nounce);
+                // If no prices were stored for this list, null is sent.
+                Application.Current.Properties.TryGetValue(List.Id.ToString(), out object pricesJson);
 
                 try { 
-                    var response = await API.CompleteRequestAsync(List.Id, PriceTotal.Value, Pin, (string)nounce);
+                    var response = await API.CompleteRequestAsync(List.Id, PriceTotal.Value, Pin, (string)pricesJson);
 
                     if (response.Success)
                     {
