@@ -96,7 +96,7 @@ namespace Jalnorio.ViewModels.Shopping
 
                 // The state is parsed from its string form, so a value that is not numeric lands
                 // in the catch.
-                if (int.Parse(response.State.ToString()) == 6)
+                if (int.Parse(response.State.ToString()) == (int)ApiService.ListState.STATE_BEFORERETURN)
                 {
                     await Navigation.PushModalAsync(new GoodsReturnPage(list));
                 }
