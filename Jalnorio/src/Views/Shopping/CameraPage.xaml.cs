@@ -67,7 +67,7 @@ namespace Jalnorio.Views.Shopping
                 return;
 
             // Uloží fotku do složky a nastaví pole
-            var file = $"{Path.GetFileName(photo.Path)}";
+            var file = Path.GetFileName(photo.Path);
             // Photos are kept per order under _photos/<id>, so each order lists only its own
             // receipts.
             string dir = Path.Combine(FileSystem.AppDataDirectory, "_photos", _viewModel.GetId().ToString());
@@ -119,10 +119,10 @@ namespace Jalnorio.Views.Shopping
 
             IsBusy = true;
 
-            var r = await _viewModel.UploadPhotos();
+            var uploaded = await _viewModel.UploadPhotos();
 
             // On failure the page stays open with its photos, so sending can be repeated.
-            if(r == true)
+            if(uploaded)
             {
                
                 await DisplayAlert("Úspěch", "Odeslání bylo dokončeno, nyní se můžete vrátit s nákupem k zákazníkovi", "ok");
