@@ -94,9 +94,7 @@ namespace DataLib.Services
                 string responseString = await CallApi("contractor/requests/getcoupons", values);
 
                 
-                var resp = JsonConvert.DeserializeObject<CouponsResponse>(responseString);
-
-                return resp;
+                return JsonConvert.DeserializeObject<CouponsResponse>(responseString);
             }
             catch (Exception e)
             {
@@ -115,8 +113,7 @@ namespace DataLib.Services
             string responseString = await CallApi("contractor/requests/getsmstmpl", values);
             try
             {
-                var resp = JsonConvert.DeserializeObject<SMSResponse>(responseString);
-                return resp;
+                return JsonConvert.DeserializeObject<SMSResponse>(responseString);
             }
             catch(Exception e)
             {
@@ -241,9 +238,7 @@ namespace DataLib.Services
                 string responseString = await CallApi($"contractor/requests/complete", values);
 
 
-                var resp = JsonConvert.DeserializeObject<CompleteResponse>(responseString);
-
-                return resp;
+                return JsonConvert.DeserializeObject<CompleteResponse>(responseString);
             }
             catch (Exception e)
             {
@@ -592,8 +587,7 @@ namespace DataLib.Services
                 {
                     foreach (string key in values.AllKeys)
                     {
-                        var val = values[key];
-                        form.Add(new StringContent(val, Encoding.UTF8), key);
+                        form.Add(new StringContent(values[key], Encoding.UTF8), key);
                     }
 
                     foreach (var file in files)
@@ -614,8 +608,7 @@ namespace DataLib.Services
                     }
 
                     var response = await client.PostAsync(BASE_URI + path, form);
-                    var ret = JsonConvert.DeserializeObject<T>(response.Content.ReadAsStringAsync().Result);
-                    return ret;
+                    return JsonConvert.DeserializeObject<T>(response.Content.ReadAsStringAsync().Result);
                 }
             }
             catch (Exception)
@@ -643,8 +636,7 @@ namespace DataLib.Services
             string responseString = await CallApi("contractor/account/gettransactions", values);
             try
             {
-                var resp = JsonConvert.DeserializeObject<TransactionResponse>(responseString);
-                return resp;
+                return JsonConvert.DeserializeObject<TransactionResponse>(responseString);
             }
             catch (Exception e)
             {
@@ -694,8 +686,7 @@ namespace DataLib.Services
                 httpClient.BaseAddress = new Uri(BASE_URI);
                 HttpContent content = new FormUrlEncodedContent(values.AsKeyValues());
                 var response = await httpClient.PostAsync(BASE_URI + path, content);
-                var respString = await response.Content.ReadAsStringAsync();
-                return respString;
+                return await response.Content.ReadAsStringAsync();
             }
             catch (Exception)
             {
