@@ -593,11 +593,11 @@ namespace DataLib.Services
                     foreach (var file in files)
                     {
                         if (file == null) continue;
-                        var token = new FileStream(file, FileMode.Open, FileAccess.Read);
+                        var stream = new FileStream(file, FileMode.Open, FileAccess.Read);
 
                         string name = new FileInfo(file).Name;
 
-                        var content = new StreamContent(token);
+                        var content = new StreamContent(stream);
                         content.Headers.ContentDisposition = new ContentDispositionHeaderValue("form-data")
                         {
                             Name = "\"files[]\"",
