@@ -111,8 +111,7 @@ namespace Jalnorio
                 var json = await GetStorageValue("apikey");
                 if (json != null)
                 {
-                    var res = apiService.ImportKey(json);
-                    if (res)
+                    if (apiService.ImportKey(json))
                     {
                         return;
                     }

@@ -24,9 +24,7 @@ namespace Jalnorio.Views
         /// </summary>
         async void ContentPage_Appearing(System.Object sender, System.EventArgs e)
         {
-            var check = await _viewModel.CheckKey();
-
-            if(check)
+            if(await _viewModel.CheckKey())
             {
                 // Replacing the root page removes this page, so Back cannot return here.
                 Application.Current.MainPage =  new NavigationPage(new DashboardPage());

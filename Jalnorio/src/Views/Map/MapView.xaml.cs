@@ -129,9 +129,7 @@ namespace Jalnorio.Views.Map
 
         async void OpenDetail(SList list)
         {
-            var detailPage = new DetailPage(list);
-
-            await Navigation.PushModalAsync(detailPage);
+            await Navigation.PushModalAsync(new DetailPage(list));
         }
 
         /// <summary>
