@@ -2,8 +2,8 @@ using Xunit;
 
 namespace Jalnorio.Tests
 {
-    /// <summary>Jobs 4 and 5: the map of open orders, an order's detail and accepting it.</summary>
-    public class OrderJobTests
+    /// <summary>The map of open orders, an order's detail and accepting it.</summary>
+    public class OrderTests
     {
         [Fact]
         public void TheMapListsOpenOrdersWithinTheDistanceNearestFirst()

@@ -3,8 +3,8 @@ using Xunit;
 
 namespace Jalnorio.Tests
 {
-    /// <summary>Jobs 6 to 13: the shopping tab and the actions on a taken order.</summary>
-    public class ShoppingJobTests
+    /// <summary>The shopping tab and the actions on a taken order.</summary>
+    public class ShoppingTests
     {
         static PhoneSession OnShoppingTab()
         {

@@ -5,8 +5,8 @@ using Xunit;
 
 namespace Jalnorio.Tests
 {
-    /// <summary>Jobs 14 to 16: the profile, the earnings and the support message.</summary>
-    public class ProfileJobTests
+    /// <summary>The profile, the earnings and the support message.</summary>
+    public class ProfileTests
     {
         static PhoneSession OnProfileTab(string email = "kuryr@jalnorio.example", string password = "heslo123")
         {

@@ -2,8 +2,8 @@ using Xunit;
 
 namespace Jalnorio.Tests
 {
-    /// <summary>Jobs 1, 2, 3 and 17: the start, signing in, registering and the offline page.</summary>
-    public class AccountJobTests
+    /// <summary>The start, signing in, registering and the offline page.</summary>
+    public class AccountTests
     {
         [Fact]
         public void StartOpensLoginWithoutAKeyAndTheDashboardWithAStoredOne()
