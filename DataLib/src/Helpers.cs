@@ -4,7 +4,7 @@ namespace DataLib
 {
     public static class Helpers
     {
-        static Random r = new Random();
+        static Random random = new Random();
         /// <summary>
         /// Returns len lowercase letters from a to z; Random.Next excludes its upper bound, hence
         /// 'z' + 1.
@@ -14,7 +14,7 @@ namespace DataLib
             StringBuilder builder = new StringBuilder(10);
             for (int i = 0; i < len; i++)
             {
-                builder.Append((char)r.Next('a', 'z' + 1));
+                builder.Append((char)random.Next('a', 'z' + 1));
             }
 
             return builder.ToString();

@@ -30,9 +30,9 @@ namespace Jalnorio.Views.Shopping
             var answer = await DisplayAlert("Přijmout nákup?", "Chcete závazně přijmout tento nákup?", "Ano", "Ne, zavřít");
             if (answer)
             {
-                var _apiService = DependencyService.Get<ApiService>();
+                var apiService = DependencyService.Get<ApiService>();
                 IsBusy = true;
-                var success = await _apiService.TakeRequest(_viewModel.GetId());
+                var success = await apiService.TakeRequest(_viewModel.GetId());
                 string message;
                 if (success)
                 {
